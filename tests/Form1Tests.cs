@@ -23,7 +23,8 @@ public class Form1Tests
 	}
 	static void Tick(Form1 f, string timer, int n){
 		object t = Get(f, timer);
-		for(int i=0; i<n; i++) typeof(Timer).GetMethod("OnTick", all).Invoke(t, new object[]{ EventArgs.Empty });
+		MethodInfo onTick = typeof(Timer).GetMethod("OnTick", all);
+		for(int i=0; i<n; i++) onTick.Invoke(t, new object[]{ EventArgs.Empty });
 	}
 	static void Frames(Form1 f, int n){ Tick(f, "timer2", n); }
 
