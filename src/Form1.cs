@@ -7,7 +7,7 @@ namespace WindowsApplication1
 {
 public class Form1 : System.Windows.Forms.Form
 {
-	private Keys ch = (Keys)0;
+	private Keys ch = Keys.None;
 	const int xmax = 138;const int ymax = 208;
 	const int bl_num = 50;const int bl_way = 8;
 	private int count_t = 0;private int count_ts = 0;
